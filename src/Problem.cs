@@ -129,7 +129,7 @@ namespace WLM2Entourage
             }
         }
 
-        public string GetStoreLocation()
+        public static string GetStoreLocation()
         {
             RegistryKey regKey = Registry.CurrentUser;
             regKey = regKey.OpenSubKey("Software\\Microsoft\\Windows Live Mail");
