@@ -687,10 +687,10 @@ namespace WLM2Entourage
 
         public static void WriteDirectoryOPIM(String path)
         {
-            // Trailing backslashes are stripped first so that GetFileName returns the folder name
-            // instead of an empty string. For example, "C:\a\Contents\" becomes "C:\a\Contents",
-            // so the metadata is written to "C:\a\._Contents".
-            while (path.EndsWith("\\"))
+            // Trailing backslashes and platform separators are stripped first so that GetFileName
+            // returns the folder name instead of an empty string. For example, "C:\a\Contents\"
+            // becomes "C:\a\Contents", so the metadata is written to "C:\a\._Contents".
+            while (path.EndsWith("\\") || path.EndsWith(Path.DirectorySeparatorChar.ToString()))
             {
                 path = path.Substring(0, path.Length - 1);
             }

@@ -90,9 +90,9 @@ namespace WLM2Entourage
             // its parent.
             Directory.CreateDirectory(Path.GetDirectoryName(exportDir));
             RGE.WriteDirectoryOPIM(Path.GetDirectoryName(exportDir));
-            // The mbox takes the folder's own name, for example "...\Inbox\" gives
-            // "...\Inbox\Inbox.mbox".
-            String filename = exportDir + Path.GetFileName(exportDir.TrimEnd('\\')) + ".mbox";
+            // The mbox takes the folder's own name, for example "...\Inbox\" (or ".../Inbox/")
+            // gives "...\Inbox\Inbox.mbox".
+            String filename = exportDir + Path.GetFileName(exportDir.TrimEnd('\\', Path.DirectorySeparatorChar)) + ".mbox";
             if (Demo && done >= 5)
                 return;
             FileInfo[] files = folderToExtract.GetFiles("*.eml");
