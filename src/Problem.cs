@@ -56,7 +56,7 @@ namespace WLM2Entourage
             sw.Close();
             // This same contacts.edb message is shown for every logged exception, whatever its
             // cause.
-            MessageBox.Show("Error 35: Unable to Access Contacts.EDB /n/n The Windows Live contacts file (contacts.edb) could not be located.  Please ensure Windows Live is installed and the contacts location is in the DBStore folder.\n\nFor further assistance, please email support@vendor.example", "Windows Live Mail to Entourage");
+            MessageBox.Show("Error 35: Unable to Access Contacts.EDB \n\n The Windows Live contacts file (contacts.edb) could not be located.  Please ensure Windows Live is installed and the contacts location is in the DBStore folder.\n\nFor further assistance, please email support@vendor.example", "Windows Live Mail to Entourage");
         }
 
         public static string GetOutEmailsFolder()
