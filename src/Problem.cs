@@ -45,15 +45,15 @@ namespace WLM2Entourage
     {
         public static void LogError(Exception ex)
         {
-            // The log is appended to a file on the Desktop and is never truncated. The stream is
-            // not wrapped in using, so a failing write leaves the file open.
-            StreamWriter sw = new StreamWriter(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "\\WLM2E_Log.TXT", true);
-            sw.WriteLine(DateTime.Now);
-            sw.WriteLine(ex.GetType());
-            sw.WriteLine(ex.Message);
-            sw.WriteLine(ex.StackTrace);
-            sw.WriteLine("----------------------");
-            sw.Close();
+            // The log is appended to a file on the Desktop and is never truncated.
+            using (StreamWriter sw = new StreamWriter(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "\\WLM2E_Log.TXT", true))
+            {
+                sw.WriteLine(DateTime.Now);
+                sw.WriteLine(ex.GetType());
+                sw.WriteLine(ex.Message);
+                sw.WriteLine(ex.StackTrace);
+                sw.WriteLine("----------------------");
+            }
             // This same contacts.edb message is shown for every logged exception, whatever its
             // cause.
             MessageBox.Show("Error 35: Unable to Access Contacts.EDB \n\n The Windows Live contacts file (contacts.edb) could not be located.  Please ensure Windows Live is installed and the contacts location is in the DBStore folder.\n\nFor further assistance, please email support@vendor.example", "Windows Live Mail to Entourage");
@@ -106,10 +106,10 @@ namespace WLM2Entourage
         public EDBReader()
         {
             // The contacts store is assumed to sit beside the mail store under the same parent
-            // path. If the registry key is missing, basePath is empty and DirectoryInfo throws.
-            string basePath = GetStoreLocation().Replace("Windows Live Mail", "Windows Live Contacts");
-            var dirWithEdbs = new DirectoryInfo(basePath);
-            var subDirsWithEdbs = dirWithEdbs.GetDirectories();
+            // path. With no store registered, or no contacts folder there, no file is found and
+            // the missing contacts.edb is reported below.
+            string basePath = (GetStoreLocation() ?? "").Replace("Windows Live Mail", "Windows Live Contacts");
+            var subDirsWithEdbs = Directory.Exists(basePath) ? new DirectoryInfo(basePath).GetDirectories() : new DirectoryInfo[0];
 
             foreach (var dir in subDirsWithEdbs)
             {
@@ -138,6 +138,7 @@ namespace WLM2Entourage
                 return "";
             }
             String rstr = (String)regKey.GetValue("Store Root");
+            regKey.Close();
             return rstr;
         }
 
@@ -438,9 +439,8 @@ namespace WLM2Entourage
                             string.Format("{0}", Api.RetrieveColumnAsDateTime(session, table, columnInfo.Columnid));
                     case JET_coltyp.Text:
                     case JET_coltyp.LongText:
-                        // Any code page other than Unicode is read as ASCII, so bytes above 127 do
-                        // not survive.
-                        Encoding encoding = columnInfo.Cp == JET_CP.Unicode ? Encoding.Unicode : Encoding.ASCII;
+                        // Any code page other than Unicode is ESE's ASCII, code page 1252.
+                        Encoding encoding = columnInfo.Cp == JET_CP.Unicode ? Encoding.Unicode : Encoding.GetEncoding(1252);
                         return
                             string.Format("{0}", Api.RetrieveColumnAsString(session, table, columnInfo.Columnid, encoding));
                     case VistaColtyp.UnsignedLong:
