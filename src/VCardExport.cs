@@ -91,9 +91,8 @@ namespace WLM2Entourage
             {
                 for (int index = 0; index < c.EmailAddresses.Count; index++)
                 {
-                    // PrefEmailAddress.ToString() throws when it is null and the contact has any
-                    // address, so the caller's try logs it and the run stops.
-                    if (c.EmailAddresses[index].ToString().CompareTo(c.PrefEmailAddress.ToString()) == 0)
+                    // With no PrefEmailAddress no address is marked PREF.
+                    if (c.EmailAddresses[index].ToString().CompareTo(c.PrefEmailAddress) == 0)
                         s.AppendFormat("EMAIL;PREF;INTERNET:{0}{1}", c.EmailAddresses[index].ToString(), Environment.NewLine);
                     else
                         s.AppendFormat("EMAIL;INTERNET:{0}{1}", c.EmailAddresses[index].ToString(), Environment.NewLine);
@@ -124,16 +123,16 @@ namespace WLM2Entourage
             {
                 // The literal ";" plus the first appended ";" leave the post-office-box and
                 // extended-address slots empty before the street.
-                s.Append("ADR;HOME:;");
+                s.Append("ADR;HOME;ENCODING=QUOTED-PRINTABLE:;");
                 s.AppendFormat(";{0}", ReplaceNewLines(c.HomeAddressStreet));
                 s.AppendFormat(";{0}", ReplaceNewLines(c.HomeAddressCity));
                 s.AppendFormat(";{0}", ReplaceNewLines(c.HomeAddressStateOrProvince));
                 s.AppendFormat(";{0}", ReplaceNewLines(c.HomeAddressPostalCode));
                 s.AppendFormat(";{0}", ReplaceNewLines(c.HomeAddressCountry));
                 s.Append(Environment.NewLine);
-                // Parts are joined with no separator but the one comma. For example, street "1
-                // Main St", city "Springfield", state "IL" gives "1 Main StSpringfield,IL".
-                string label = c.HomeAddressStreet + c.HomeAddressCity + "," + c.HomeAddressStateOrProvince + c.HomeAddressPostalCode + c.HomeAddressCountry;
+                // The label takes the street, "city, state postal code" and the country on lines
+                // of their own. For example, "1 Main St=0D=0ASpringfield, IL 62701=0D=0AUSA".
+                string label = c.HomeAddressStreet + Environment.NewLine + c.HomeAddressCity + ", " + c.HomeAddressStateOrProvince + " " + c.HomeAddressPostalCode + Environment.NewLine + c.HomeAddressCountry;
                 s.AppendFormat("LABEL;HOME;ENCODING=QUOTED-PRINTABLE:{0}", label.Replace(Environment.NewLine, "=0D=0A"));
                 s.Append(Environment.NewLine);
             }
@@ -142,22 +141,17 @@ namespace WLM2Entourage
             {
                 // In the work address the office location fills the extended-address slot that
                 // stays empty for home.
-                s.AppendFormat("ADR;WORK:;{0}", ReplaceNewLines(c.OfficeLocation));
+                s.AppendFormat("ADR;WORK;ENCODING=QUOTED-PRINTABLE:;{0}", ReplaceNewLines(c.OfficeLocation));
                 s.AppendFormat(";{0}", ReplaceNewLines(c.BusinessAddressStreet));
                 s.AppendFormat(";{0}", ReplaceNewLines(c.BusinessAddressCity));
                 s.AppendFormat(";{0}", ReplaceNewLines(c.BusinessAddressStateOrProvince));
                 s.AppendFormat(";{0}", ReplaceNewLines(c.BusinessAddressPostalCode));
                 s.AppendFormat(";{0}", ReplaceNewLines(c.BusinessAddressCountry));
                 s.Append(Environment.NewLine);
-                string label = c.BusinessAddressStreet + c.BusinessAddressCity + "," + c.BusinessAddressStateOrProvince + c.BusinessAddressPostalCode + c.BusinessAddressCountry;
+                string label = c.BusinessAddressStreet + Environment.NewLine + c.BusinessAddressCity + ", " + c.BusinessAddressStateOrProvince + " " + c.BusinessAddressPostalCode + Environment.NewLine + c.BusinessAddressCountry;
                 s.AppendFormat("LABEL;WORK;ENCODING=QUOTED-PRINTABLE:{0}", label.Replace(Environment.NewLine, "=0D=0A"));
                 s.Append(Environment.NewLine);
             }
-            // A non-empty note is written a second time here without encoding, after the
-            // quoted-printable NOTE above.
-            if (!string.IsNullOrEmpty(c.Notes))
-                s.AppendFormat("NOTE:{0}{1}", c.Notes, Environment.NewLine);
-
             if (c.WeddingAnniversary > DateTime.MinValue)
                 s.AppendFormat("X-ANNIVERSARY:{0}{1}", c.WeddingAnniversary.ToString("yyyy-MM-dd"), Environment.NewLine);
             if (!string.IsNullOrEmpty(c.SpouseName))
@@ -167,8 +161,7 @@ namespace WLM2Entourage
             if (c.Gender != Gender.Unspecified)
                 s.AppendFormat("X-WAB-GENDER:{0}{1}", (c.Gender == Gender.Male ? "2" : "1"), Environment.NewLine);
             
-            // The local time is stamped with a Z suffix without first converting it to UTC.
-            s.AppendFormat("REV:{0}{1}", DateTime.Now.ToString("yyyyMMdd\\THHmmss\\Z"), Environment.NewLine);
+            s.AppendFormat("REV:{0}{1}", DateTime.UtcNow.ToString("yyyyMMdd\\THHmmss\\Z"), Environment.NewLine);
 
             s.AppendFormat("END:VCARD{0}", Environment.NewLine);
 
@@ -194,9 +187,10 @@ namespace WLM2Entourage
                 // The marker is written before the vCard content is created at the same path.
                 RGE.WriteFileOPIM(filepath, OPIMType.VCard);
                 FileStream fs = new FileStream(filepath, FileMode.Create);
-                StreamWriter sw = new StreamWriter(fs);
-                sw.Write(vcard);
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(fs))
+                {
+                    sw.Write(vcard);
+                }
                 done++;
                 if (reportProgress != null)
                     owner.Invoke(reportProgress, done, total);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -144,12 +145,20 @@ namespace WLM2Entourage.Tests
             Assert.Contains("\nEMAIL;PREF;INTERNET:ann@example.com\nEMAIL;INTERNET:ann.lee@work.example.com\n", ann);
             Assert.Contains("\nX-WAB-GENDER:1\n", ann);
             Assert.Contains("\nBDAY:19750412\n", ann);
-            Assert.Contains("\nADR;HOME:;;12 Oak Street;Springfield;IL;62701;USA\nLABEL;HOME;ENCODING=QUOTED-PRINTABLE:12 Oak StreetSpringfield,IL62701USA\n", ann);
+            Assert.Contains("\nADR;HOME;ENCODING=QUOTED-PRINTABLE:;;12 Oak Street;Springfield;IL;62701;USA\nLABEL;HOME;ENCODING=QUOTED-PRINTABLE:12 Oak Street=0D=0ASpringfield, IL 62701=0D=0AUSA\n", ann);
             Assert.Contains("\nNOTE;ENCODING=QUOTED-PRINTABLE:Met at the garden show.=0D=0ALikes tomatoes.\n", ann);
+            Assert.DoesNotContain("\nNOTE:", ann);
             Assert.Contains("\nX-WAB-GENDER:2\n", Assert.Single(texts, t => t.Contains("\nN:Lee;Bob;;\n")));
             Assert.Matches(@"^BEGIN:VCARD\nVERSION:2.1\nN:Stone;Eve;;\nREV:\d{8}T\d{6}Z\nEND:VCARD\n$", Assert.Single(texts, t => t.Contains("Eve")));
             // The sixth contact falls to the demo limit, and the table whose name holds "Write" is skipped.
             Assert.DoesNotContain(texts, t => t.Contains("Frank") || t.Contains("Pending"));
+
+            // A contact with addresses but none preferred is written too, with no PREF.
+            Contact gus = new Contact();
+            gus.FirstName = "Gus";
+            gus.EmailAddresses.Add("gus@example.com");
+            new VCardExport().ExportContacts(new List<Contact> { gus }, AppHelpers.GetOutContactsFolder(), false);
+            Assert.Contains(Directory.GetFiles(contacts), f => File.ReadAllText(f).Contains("\nEMAIL;INTERNET:gus@example.com\n"));
         }
     }
 }
