@@ -20,20 +20,20 @@ namespace WLM2Entourage
             vcard += "prodid:Microsoft-Entourage/12.0.0.071130\r\n";
             vcard += "UID:" + GetUID() + "\r\n";
             // fn always comes from first and last name plus a space, even when both are null.
-            vcard += "fn;charset=utf-8:" + c.FirstName + " " + c.Surname + "\r\n";
-            vcard += "n;charset=utf-8:" + c.Surname + ";" + c.FirstName + ";;" + c.Title + ";\r\n";
+            vcard += "fn;charset=utf-8:" + Escape(c.FirstName) + " " + Escape(c.Surname) + "\r\n";
+            vcard += "n;charset=utf-8:" + Escape(c.Surname) + ";" + Escape(c.FirstName) + ";;" + Escape(c.Title) + ";\r\n";
 
             if (!string.IsNullOrEmpty(c.NickName))
-                vcard += "nickname;charset=utf-8:" + c.NickName + "\r\n";
+                vcard += "nickname;charset=utf-8:" + Escape(c.NickName) + "\r\n";
 
             if (!string.IsNullOrEmpty(c.JobTitle))
-                vcard += "title;charset=utf-8:" + c.JobTitle + "\r\n";
+                vcard += "title;charset=utf-8:" + Escape(c.JobTitle) + "\r\n";
 
             if (!string.IsNullOrEmpty(c.CompanyName))
-                vcard += "org;charset=utf-8:" + c.CompanyName + ";" + c.Department + "\r\n";
+                vcard += "org;charset=utf-8:" + Escape(c.CompanyName) + ";" + Escape(c.Department) + "\r\n";
 
             if (!string.IsNullOrEmpty(c.Notes))
-                vcard += "note;charset=utf-8:" + c.Notes + "\r\n";
+                vcard += "note;charset=utf-8:" + Escape(c.Notes) + "\r\n";
 
             if (!string.IsNullOrEmpty(c.PersonalHomePage))
                 vcard += "url;charset=utf-8;type=home:" + c.PersonalHomePage + "\r\n";
@@ -49,17 +49,17 @@ namespace WLM2Entourage
             if (!string.IsNullOrEmpty(c.BusinessAddressStreet) || !string.IsNullOrEmpty(c.BusinessAddressCity)
                 || !string.IsNullOrEmpty(c.BusinessAddressStateOrProvince) || !string.IsNullOrEmpty(c.BusinessAddressPostalCode))
             {
-                vcard += "adr;charset=utf-8;type=work;type=pref:;;" + c.BusinessAddressStreet + ";" + c.BusinessAddressCity + ";" + c.BusinessAddressStateOrProvince + ";" + c.BusinessAddressPostalCode + ";" + c.BusinessAddressCountry + "\r\n";
+                vcard += "adr;charset=utf-8;type=work;type=pref:;;" + Escape(c.BusinessAddressStreet) + ";" + Escape(c.BusinessAddressCity) + ";" + Escape(c.BusinessAddressStateOrProvince) + ";" + Escape(c.BusinessAddressPostalCode) + ";" + Escape(c.BusinessAddressCountry) + "\r\n";
                 // "\\n" in C# is the two characters backslash-n, the escaped line break in vCard
                 // 3.0 text; "\\," escapes the comma.
-                vcard += "label;charset=utf-8;type=work;type=pref:" + c.BusinessAddressStreet + "\\n" + c.BusinessAddressCity + "\\, " + c.BusinessAddressStateOrProvince + " " + c.BusinessAddressPostalCode + "\\n" + c.BusinessAddressCountry + "\r\n";
+                vcard += "label;charset=utf-8;type=work;type=pref:" + Escape(c.BusinessAddressStreet) + "\\n" + Escape(c.BusinessAddressCity) + "\\, " + Escape(c.BusinessAddressStateOrProvince) + " " + Escape(c.BusinessAddressPostalCode) + "\\n" + Escape(c.BusinessAddressCountry) + "\r\n";
             }
 
             if (!string.IsNullOrEmpty(c.HomeAddressStreet) || !string.IsNullOrEmpty(c.HomeAddressCity)
                 || !string.IsNullOrEmpty(c.HomeAddressStateOrProvince) || !string.IsNullOrEmpty(c.HomeAddressPostalCode))
             {
-                vcard += "adr;charset=utf-8;type=home:;;" + c.HomeAddressStreet + ";" + c.HomeAddressCity + ";" + c.HomeAddressStateOrProvince + ";" + c.HomeAddressPostalCode + ";" + c.HomeAddressCountry + "\r\n";
-                vcard += "label;charset=utf-8;type=home:" + c.HomeAddressStreet + "\\n" + c.HomeAddressCity + "\\, " + c.HomeAddressStateOrProvince + " " + c.HomeAddressPostalCode + "\\n" + c.HomeAddressCountry + "\r\n";
+                vcard += "adr;charset=utf-8;type=home:;;" + Escape(c.HomeAddressStreet) + ";" + Escape(c.HomeAddressCity) + ";" + Escape(c.HomeAddressStateOrProvince) + ";" + Escape(c.HomeAddressPostalCode) + ";" + Escape(c.HomeAddressCountry) + "\r\n";
+                vcard += "label;charset=utf-8;type=home:" + Escape(c.HomeAddressStreet) + "\\n" + Escape(c.HomeAddressCity) + "\\, " + Escape(c.HomeAddressStateOrProvince) + " " + Escape(c.HomeAddressPostalCode) + "\\n" + Escape(c.HomeAddressCountry) + "\r\n";
             }
             if (!string.IsNullOrEmpty(c.HomePhone))
                 vcard += "tel;charset=utf-8;type=home:" + c.HomePhone + "\r\n";
@@ -80,10 +80,21 @@ namespace WLM2Entourage
             if (c.WeddingAnniversary.Year > 1800)
                 vcard += "X-ms-anniversary:" + c.WeddingAnniversary.ToString("yyyy-MM-dd") + "\r\n";
             if (!string.IsNullOrEmpty(c.SpouseName))
-                vcard += "X-ms-spouse;charset=utf-8:" + c.SpouseName + "\r\n";
+                vcard += "X-ms-spouse;charset=utf-8:" + Escape(c.SpouseName) + "\r\n";
 
             vcard += "end:vcard\r\n";
             return vcard;
+        }
+
+        /// <summary>
+        /// Escapes a text value as vCard 3.0 asks: a backslash, comma or semicolon takes a backslash
+        /// before it, and a line break becomes "\n". Null gives an empty string.
+        /// </summary>
+        private static string Escape(string value)
+        {
+            if (string.IsNullOrEmpty(value))
+                return string.Empty;
+            return value.Replace("\\", "\\\\").Replace(",", "\\,").Replace(";", "\\;").Replace("\r\n", "\\n").Replace("\n", "\\n");
         }
 
         /// <summary>

@@ -53,6 +53,7 @@ namespace WLM2Entourage.Tests
             c.HomeAddressPostalCode = "62701";
             c.HomeAddressCountry = "USA";
             c.Birthday = new DateTime(1975, 4, 12);
+            c.Notes = "Likes tomatoes, beans\r\nand peas; no onions";
 
             string vcard = VCard3.GetVCard(c);
 
@@ -63,8 +64,9 @@ namespace WLM2Entourage.Tests
             Assert.Contains("\r\nadr;charset=utf-8;type=home:;;12 Oak Street;Springfield;IL;62701;USA\r\n", vcard);
             Assert.Contains("\r\nlabel;charset=utf-8;type=home:12 Oak Street\\nSpringfield\\, IL 62701\\nUSA\r\n", vcard);
             Assert.Contains("\r\nbday:1975-04-12\r\n", vcard);
+            Assert.Contains("\r\nnote;charset=utf-8:Likes tomatoes\\, beans\\nand peas\\; no onions\r\n", vcard);
             Assert.EndsWith("\r\nend:vcard\r\n", vcard);
-            foreach (string absent in new[] { "nickname", "title", "org", "note", "url", "tel", "type=work;type=pref", "anniversary", "spouse" })
+            foreach (string absent in new[] { "nickname", "title", "org", "url", "tel", "type=work;type=pref", "anniversary", "spouse" })
             {
                 Assert.DoesNotContain(absent, vcard);
             }
