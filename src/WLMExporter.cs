@@ -98,16 +98,17 @@ namespace WLM2Entourage
             FileInfo[] files = folderToExtract.GetFiles("*.eml");
 
             // A folder with no .eml files still gets an empty mbox.
-            StreamWriter sw = new StreamWriter(filename);
-            for (int i = 0; i < files.Length; i++)
+            using (StreamWriter sw = new StreamWriter(filename))
             {
-                if (Demo && done >= 5) break;
-                sw.Write(ConvertEML2Mbox(files[i].FullName));
-                done++;
-                if (reportProgress != null)
-                    owner.Invoke(reportProgress, done, total);
+                for (int i = 0; i < files.Length; i++)
+                {
+                    if (Demo && done >= 5) break;
+                    sw.Write(ConvertEML2Mbox(files[i].FullName));
+                    done++;
+                    if (reportProgress != null)
+                        owner.Invoke(reportProgress, done, total);
+                }
             }
-            sw.Close();
             RGE.WriteFileOPIM(filename, OPIMType.MBox);
 
             DirectoryInfo[] subdirectoryEntries = folderToExtract.GetDirectories();
@@ -126,6 +127,7 @@ namespace WLM2Entourage
         {
             StreamReader sr = new StreamReader(emlFile);
             string email = sr.ReadToEnd();
+            sr.Close();
 
             string FromLine = "";
             string DateLine = "";
@@ -157,7 +159,7 @@ namespace WLM2Entourage
             DateTime d;
             if (!string.IsNullOrEmpty(DateLine))
             {
-                DateLine = DateLine.Substring(DateLine.IndexOf(' '));
+                DateLine = DateLine.Substring(DateLine.IndexOf(':') + 1);
                 // Trailing words are dropped until the text parses, for example "Mon, 1 Jan 2001
                 // 10:00:00 +0000 (UTC)" loses "(UTC)". With nothing left, 1900-01-01 is used.
                 while (!DateTime.TryParse(DateLine, out d))
@@ -176,8 +178,7 @@ namespace WLM2Entourage
                 d = new DateTime(1900, 1, 1);
             }
 
-            // hh is a 12-hour clock with no AM/PM, so 14:05 shows as 02:05.
-            string marker = "From " + fromEmail + " " + d.ToString("ddd MMM dd hh:mm:ss yyyy") + "\n";
+            string marker = "From " + fromEmail + " " + d.ToString("ddd MMM dd HH:mm:ss yyyy") + "\n";
             // This runs before the CR LF change, so it only catches "From " after a bare LF.
             email = email.Replace("\nFrom ", "\n>From ");
             email = email.Replace("\r\n", "\n");

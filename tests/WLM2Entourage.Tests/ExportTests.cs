@@ -99,8 +99,13 @@ namespace WLM2Entourage.Tests
             Assert.DoesNotContain("\r", inbox);
             Assert.Matches(new Regex(@"^From ann@example\.com Mon Mar 02 \d\d:05:00 2009\nFrom: Ann Lee <ann@example\.com>\n", RegexOptions.Multiline), inbox);
             Assert.Contains("\nDinner is at seven.\n>From the garden: tomatoes and beans.\nAnn\n", inbox);
-            Assert.Matches(new Regex(@"^From - Mon Jan 01 12:00:00 1900\nTo: Me <me@example\.com>\n", RegexOptions.Multiline), inbox);
+            Assert.Matches(new Regex(@"^From - Mon Jan 01 00:00:00 1900\nTo: Me <me@example\.com>\n", RegexOptions.Multiline), inbox);
             Assert.Matches(@"^From bob@example\.com Tue Mar 10 \d\d:30:00 2009\n", File.ReadAllText(mboxes[2]));
+            // Each message is closed once read, so nothing holds the store's files open.
+            foreach (string eml in Directory.GetFiles(Path.Combine(EDBReader.GetStoreLocation(), "Home Mail"), "*.eml", SearchOption.AllDirectories))
+            {
+                new FileStream(eml, FileMode.Open, FileAccess.Read, FileShare.None).Dispose();
+            }
         }
 
         [Fact]
