@@ -42,7 +42,6 @@ namespace WLM2Entourage
 
         public void CovertWLM2Mbox(object obj)
         {
-            List<string> emailFilesRead = new List<string>();
             total = 0;
             done = 0;
 
@@ -132,11 +131,10 @@ namespace WLM2Entourage
             string FromLine = "";
             string DateLine = "";
 
-            string emailHeader = email.ToString();
             // Only the first 44 lines are scanned separately; the 45th piece holds the rest. The
             // scan stops at the first blank CRLF line, which ends the headers.
-            string[] stringemail = emailHeader.Split(new char[] { '\n' }, 45);
-            foreach (string s in stringemail)
+            string[] emailLines = email.Split(new char[] { '\n' }, 45);
+            foreach (string s in emailLines)
             {
 
                 if (s.StartsWith("From:"))
