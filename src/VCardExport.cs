@@ -92,10 +92,10 @@ namespace WLM2Entourage
                 for (int index = 0; index < c.EmailAddresses.Count; index++)
                 {
                     // With no PrefEmailAddress no address is marked PREF.
-                    if (c.EmailAddresses[index].ToString().CompareTo(c.PrefEmailAddress) == 0)
-                        s.AppendFormat("EMAIL;PREF;INTERNET:{0}{1}", c.EmailAddresses[index].ToString(), Environment.NewLine);
+                    if (c.EmailAddresses[index].CompareTo(c.PrefEmailAddress) == 0)
+                        s.AppendFormat("EMAIL;PREF;INTERNET:{0}{1}", c.EmailAddresses[index], Environment.NewLine);
                     else
-                        s.AppendFormat("EMAIL;INTERNET:{0}{1}", c.EmailAddresses[index].ToString(), Environment.NewLine);
+                        s.AppendFormat("EMAIL;INTERNET:{0}{1}", c.EmailAddresses[index], Environment.NewLine);
                 }
             }
             if (!string.IsNullOrEmpty(c.HomePhone))
@@ -206,16 +206,13 @@ namespace WLM2Entourage
         private string RandomString(int size)
         {
             StringBuilder sbuilder = new StringBuilder();
+            Char ch;
+            for (int index = 0; index < size; index++)
             {
-                Char ch;
-                for (int index = 0; index < size; index++)
-                {
-                    ch = Convert.ToChar(Convert.ToInt32(Math.Floor(26 * random.NextDouble() + 65)));
-                    sbuilder.Append(ch);
-                }
-                return sbuilder.ToString().ToUpper();
-
+                ch = Convert.ToChar(Convert.ToInt32(Math.Floor(26 * random.NextDouble() + 65)));
+                sbuilder.Append(ch);
             }
+            return sbuilder.ToString();
         }
 
         private void ExportWAB2VCard(string path, bool isDemo)
