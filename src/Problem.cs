@@ -199,9 +199,6 @@ namespace WLM2Entourage
                             // Iterate the rows in the table moving to the next row with each pass
                             while (Api.TryMoveNext(session, table))
                             {
-                                // Since there's no way to get the current row position, we simulate a 'row' variable ourself
-                                int row = 0;
-
                                 Contact cnt = new Contact();
 
                                 // Iterate the columns in our list that we built at the start
@@ -215,8 +212,6 @@ namespace WLM2Entourage
                                     // returns an empty string on any exception.
                                     if (!String.IsNullOrEmpty(formattedColumnData))
                                         CopyField(cnt, colname, formattedColumnData);
-
-                                    row++;
                                 }
                                 // The first e-mail column met in table column order becomes the
                                 // preferred address. That order comes from GetTableColumns, not
@@ -456,8 +451,7 @@ namespace WLM2Entourage
                         // Column types not listed above, such as binary, come back as lowercase
                         // hex, two characters per byte. For example, bytes 0x0A 0xFF become
                         // "0aff". A null column becomes an empty string.
-                        var file = this.FormatBytes(Api.RetrieveColumn(session, table, columnInfo.Columnid));
-                        return file ?? String.Empty;
+                        return this.FormatBytes(Api.RetrieveColumn(session, table, columnInfo.Columnid)) ?? String.Empty;
                 }
             }
             catch (Exception ex)
